@@ -1,0 +1,106 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Collections.Generic;
+using PGK.Extensions;
+using System.Data.SQLite;
+
+namespace LanmeRo
+{
+    public partial class addcontact
+    {
+        private static string _phnNumber;
+        private static string _uname;
+        private static string _cs;
+        private readonly SQLiteConnection Con;
+
+        public addcontact(string phonenumber, string username, string ConnectionString)
+        {
+            InitializeComponent();
+            _phnNumber = phonenumber;
+            _uname = username;
+            _cs = ConnectionString;
+            Con = new SQLiteConnection(ConnectionString);
+            if (phonenumber.Length <= 10 || phonenumber.Length > 11)
+            {
+                newPHNOTB.Text = "";
+
+            }
+            else
+            {
+                newPHNOTB.Text = _phnNumber.Substring(0, 10);
+            }
+
+
+
+        }
+
+        private void closeBtn_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void addcontactBtn_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                string numcheck = newPHNOTB.Text.RemoveAllSpecialCharacters();
+
+                if (numcheck != "" && newnameTB.Text != "" && StringExtensions.IsNumeric(numcheck))
+                {
+                    SQLiteCommand sqlInsert = Con.CreateCommand();
+                    sqlInsert.CommandText = @"INSERT INTO contactbook VALUES(@username,@contactname,@contactnumber);";
+                    sqlInsert.Parameters.Add(new SQLiteParameter("@username", _uname));
+                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactname", newnameTB.Text));
+                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactnumber", newPHNOTB.Text));
+                    Con.Open();
+                    sqlInsert.ExecuteNonQuery();
+                    confirmTB.Visibility = Visibility.Visible;
+
+
+
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+
+                MessageBox.Show(ex.ToString());
+            }
+            finally
+            {
+                Con.Close();
+            }
+        }
+
+        private void newnameTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            confirmTB.Visibility = Visibility.Hidden;
+        }
+
+        private void newPHNOTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+
+            smsfunctions tmp = new smsfunctions(_cs);
+            var preet = new List<string>();
+            preet = tmp.getAllNumbers(_uname);
+
+            if (preet.Contains(newPHNOTB.Text))
+            {
+                errorTB.Visibility = Visibility.Visible;
+                addcontactBtn.IsEnabled = false;
+            }
+            else
+            {
+                errorTB.Visibility = Visibility.Hidden;
+                addcontactBtn.IsEnabled = true;
+            }
+
+
+        }
+    }
+}
