@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Windows;
-using LanmeRo.Properties;
 using LanmeRo;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;

@@ -11,7 +11,6 @@ namespace LanmeRo
 {
     partial class smsfunctions
     {
-        private readonly SQLiteConnection Con;
         public void updateSentMessages(string number, string message)
         {
             SQLiteCommand cmd = Con.CreateCommand();

@@ -5,7 +5,7 @@ using System.Data.SQLite;
 
 namespace LanmeRo
 {
-    class smsfunctions
+    partial class smsfunctions
     {
        
         private readonly SQLiteConnection Con;
