@@ -76,7 +76,7 @@ namespace LanmeRo
             else
             {
 
-                var connection = "data source=c:\\\\AveSoftsmsData\\\\contactdata.db;synchronous=Full";
+                var connection = "data source=c:\\\\DalleLinsmsData\\\\contactdata.db;synchronous=Full";
 
 
                 SQLiteConnection.CreateFile(@"c:\DalleLinsmsData\contactdata.db");
