@@ -157,12 +157,12 @@ namespace SMSClientLib
                     formEndIndex = htmlBodyData.LastIndexOf(hiddenTagLike) + 100;
                     string[] strSplitInputs = System.Text.RegularExpressions.Regex.Split(htmlBodyData.Substring(formStartIndex, formEndIndex - formStartIndex).Replace("\"","'"), "\r\n");
                     StringBuilder strTagsInputs = new StringBuilder();
-                    strTagsInputs.AppendLine(strSplitInputs[0]);
+                    strTagsInputs.Append(strSplitInputs[0] + "\r\n");
                     foreach (string strSplitInput in strSplitInputs)
                     {
 
                         if (strSplitInput.Contains("<input") && strSplitInput.EndsWith(">"))
-                            strTagsInputs.AppendLine(strSplitInput.Replace(" ",""));
+                            strTagsInputs.Append(strSplitInput.Replace(" ","") + "\r\n");
                     }
 
 
@@ -221,7 +221,7 @@ namespace SMSClientLib
                         postHidden += name + "=" + value + "&";
                     }
                 }
-                paramsArray[1] = postHidden.Substring(0, postHidden.LastIndexOf("&") - 1).Replace("'", "");
+                paramsArray[1] = postHidden.Substring(0, postHidden.LastIndexOf("&")).Replace("'", "");
             }
             catch
             {

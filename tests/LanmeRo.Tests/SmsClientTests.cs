@@ -1,0 +1,66 @@
+using SMSClientLib;
+using Xunit;
+
+namespace LanmeRo.Tests
+{
+    public class SmsClientTests : IClassFixture<SmsSiteFixture>
+    {
+        private readonly SmsSiteFixture _site;
+
+        public SmsClientTests(SmsSiteFixture site)
+        {
+            _site = site;
+        }
+
+        [Fact]
+        public void ConnectAcceptsTheAccountAndRefusesAWrongPassword()
+        {
+            string status;
+
+            Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            Assert.Equal("Connected", status);
+
+            Login.Connect(SmsSiteFixture.UserName, "wrong", out status);
+            Assert.Equal("Invalid UserName or Password", status);
+        }
+
+        [Fact]
+        public void SiteParametersHoldThePostUrlAndEveryHiddenField()
+        {
+            string status;
+            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+
+            var parameters = Login.GetSiteParameters(cookies);
+
+            Assert.Equal("http://ver3.way2sms.com/jsp/SendSMS.jsp", parameters[0]);
+            Assert.Matches("^Token=[0-9a-f]{32}&Action=sendSMS$", parameters[1]);
+        }
+
+        [Fact]
+        public void MessageIsPostedToEveryNumberOfTheList()
+        {
+            string status;
+            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            var parameters = Login.GetSiteParameters(cookies);
+
+            Assert.Equal("OK", SendSMS.Send_Processing("9876543210;9123456789;", "hello there", cookies, parameters));
+
+            var sent = _site.Sent();
+            Assert.Contains("9876543210: hello there", sent);
+            Assert.Contains("9123456789: hello there", sent);
+        }
+
+        [Fact]
+        public void AfterLogoutTheSessionIsRefused()
+        {
+            string status;
+            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            var parameters = Login.GetSiteParameters(cookies);
+
+            Assert.Equal("Successfully Loggedout", Login.Logout(cookies));
+
+            Assert.Equal("Error", SendSMS.Send_Processing("9876543210;", "too late", cookies, parameters));
+            Assert.Null(Login.GetSiteParameters(cookies)[0]);
+        }
+    }
+}
