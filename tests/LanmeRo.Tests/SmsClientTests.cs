@@ -1,3 +1,4 @@
+using System.Net;
 using SMSClientLib;
 using Xunit;
 
@@ -10,6 +11,12 @@ namespace LanmeRo.Tests
         public SmsClientTests(SmsSiteFixture site)
         {
             _site = site;
+        }
+
+        private static CookieContainer LogIn()
+        {
+            string status;
+            return Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
         }
 
         [Fact]
@@ -27,8 +34,7 @@ namespace LanmeRo.Tests
         [Fact]
         public void SiteParametersHoldThePostUrlAndEveryHiddenField()
         {
-            string status;
-            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            var cookies = LogIn();
 
             var parameters = Login.GetSiteParameters(cookies);
 
@@ -39,8 +45,7 @@ namespace LanmeRo.Tests
         [Fact]
         public void MessageIsPostedToEveryNumberOfTheList()
         {
-            string status;
-            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            var cookies = LogIn();
             var parameters = Login.GetSiteParameters(cookies);
 
             Assert.Equal("OK", SendSMS.Send_Processing("9876543210;9123456789;", "hello there", cookies, parameters));
@@ -53,8 +58,7 @@ namespace LanmeRo.Tests
         [Fact]
         public void AfterLogoutTheSessionIsRefused()
         {
-            string status;
-            var cookies = Login.Connect(SmsSiteFixture.UserName, SmsSiteFixture.Password, out status);
+            var cookies = LogIn();
             var parameters = Login.GetSiteParameters(cookies);
 
             Assert.Equal("Successfully Loggedout", Login.Logout(cookies));
