@@ -67,6 +67,8 @@ namespace LanmeRo
                 {
                     // The worker runs off the UI thread and cannot read WPF controls, so
                     // everything it needs is copied into fields here before RunWorkerAsync.
+                    if (_backgroundWorker.IsBusy)
+                        throw new InvalidOperationException();
                     SMS = SMSfunc.SMS(MsgTb.Text);
                     smstext = phnnoTB.Text;
                     tempSMS = MsgTb.Text;
@@ -146,22 +148,23 @@ namespace LanmeRo
             delinfoTB.Visibility = System.Windows.Visibility.Hidden;
             try
             {
-                // A selection change toggles one number. If it is already in the list, it is
-                // removed with its trailing ";". Otherwise it is appended with one.
+                // A selection change toggles the number of the contact it selects. If it is already
+                // in the list, it is removed with its trailing ";". Otherwise it is appended with one.
                 var tempnumber = numberlist.ToString();
-                if (tempnumber.Contains(SMSfunc.getPhoneNo(ContactLst.SelectedItem.ToString())))
+                var contact = e.AddedItems.Count > 0 ? e.AddedItems[0] : null;
+                if ((";" + tempnumber).Contains(";" + SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";"))
                 {
                     string strreplace;
-                    int index = numberlist.ToString().IndexOf(SMSfunc.getPhoneNo(ContactLst.SelectedItem.ToString()));
+                    int index = (";" + numberlist.ToString()).IndexOf(";" + SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";");
                     // The +1 also drops the ";" separator. For example, "123;456;" with "123" at
                     // index 0 removes 4 chars and leaves "456;".
-                    strreplace = numberlist.ToString().Remove(index, SMSfunc.getPhoneNo(ContactLst.SelectedItem.ToString()).Length + 1);
+                    strreplace = numberlist.ToString().Remove(index, SMSfunc.getPhoneNo(contact.ToString(), _uname).Length + 1);
                     numberlist.Remove(0, numberlist.Length);
                     numberlist.Append(strreplace);
                 }
                 else
                 {
-                    numberlist.Append(SMSfunc.getPhoneNo(ContactLst.SelectedItem.ToString()) + ";");
+                    numberlist.Append(SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";");
 
                 }
             }
@@ -225,7 +228,7 @@ namespace LanmeRo
             if (ContactLst.SelectedItem != null)
             {
                 // The deleted entry stays in ContactLst until the list is next rebuilt.
-                SMSfunc.DeleteContact(ContactLst.SelectedItem.ToString());
+                SMSfunc.DeleteContact(ContactLst.SelectedItem.ToString(), _uname);
                 delinfoTB.Visibility = System.Windows.Visibility.Visible;
 
             }
@@ -246,15 +249,15 @@ namespace LanmeRo
             _status = Status;
             string[] siteparameters = SMSClientLib.Login.GetSiteParameters(cookies);
             var endnumber = "";
-            // Each pass overwrites _status, so only the last Send_Processing result survives.
+            // A pass overwrites _status only while every part so far went "OK", so the first failure stays.
             for (int i = 0; i < SMS.Length; i++)
             {
                 endnumber = SMS[i];
                 string send_procstatus = SMSClientLib.SendSMS.Send_Processing(smstext, endnumber, cookies, siteparameters);
-                _status = send_procstatus;
+                if (i == 0 || _status == "OK")
+                    _status = send_procstatus;
             }
-            // History is saved only when the last call returned "OK". Earlier results are not
-            // checked.
+            // History is saved only when every part was sent.
             if (_status == "OK")
             {
                 SMSfunc.saveHistory(_uname, smstext,tempSMS,DateTime.Now.ToString());
@@ -263,8 +266,7 @@ namespace LanmeRo
 
 
         /// <summary>
-        /// Every branch shows _status. After an error, that is whatever was stored before the
-        /// failure.
+        /// Shows _status, or the error that stopped the worker.
         /// </summary>
         private void _backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
@@ -275,7 +277,7 @@ namespace LanmeRo
             }
             else if (e.Error != null)
             {
-                statusTB.Text = _status;
+                statusTB.Text = e.Error.Message;
 
             }
             else

@@ -51,11 +51,12 @@ namespace LanmeRo
             Stream = Response.GetResponseStream();
             Reader = new StreamReader(Stream);
             var siteContent = Reader.ReadToEnd();
+            Response.Close();
 
             _result = GetStringInBetween("<td id=\"ReleaseName\" class=\"ActivityData\">Dallelin Free SMS sender V", "</td>", siteContent, false, false);
 
 
-            var updateno = Convert.ToDouble(_result[0]);
+            var updateno = Convert.ToDouble(_result[0], System.Globalization.CultureInfo.InvariantCulture);
             
             
 

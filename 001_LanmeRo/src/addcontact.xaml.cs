@@ -20,18 +20,18 @@ namespace LanmeRo
         public addcontact(string phonenumber, string username, string ConnectionString)
         {
             InitializeComponent();
-            _phnNumber = phonenumber;
+            _phnNumber = phonenumber.RemoveAllSpecialCharacters();
             _uname = username;
             _cs = ConnectionString;
             Con = new SQLiteConnection(ConnectionString);
-            if (phonenumber.Length <= 10 || phonenumber.Length > 11)
+            if (_phnNumber.Length < 10 || _phnNumber.Length > 11)
             {
                 newPHNOTB.Text = "";
 
             }
             else
             {
-                newPHNOTB.Text = _phnNumber.Substring(0, 10);
+                newPHNOTB.Text = _phnNumber.Substring(_phnNumber.Length - 10);
             }
 
 
@@ -55,7 +55,7 @@ namespace LanmeRo
                     sqlInsert.CommandText = @"INSERT INTO contactbook VALUES(@username,@contactname,@contactnumber);";
                     sqlInsert.Parameters.Add(new SQLiteParameter("@username", _uname));
                     sqlInsert.Parameters.Add(new SQLiteParameter("@contactname", newnameTB.Text));
-                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactnumber", newPHNOTB.Text));
+                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactnumber", numcheck));
                     Con.Open();
                     sqlInsert.ExecuteNonQuery();
                     confirmTB.Visibility = Visibility.Visible;
@@ -89,7 +89,7 @@ namespace LanmeRo
             var preet = new List<string>();
             preet = tmp.getAllNumbers(_uname);
 
-            if (preet.Contains(newPHNOTB.Text))
+            if (preet.Contains(newPHNOTB.Text.RemoveAllSpecialCharacters()))
             {
                 errorTB.Visibility = Visibility.Visible;
                 addcontactBtn.IsEnabled = false;

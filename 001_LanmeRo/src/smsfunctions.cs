@@ -37,27 +37,29 @@ namespace LanmeRo
             Con.Open();
 
             var result = new List<string>();
-            var sqlSelect = new SQLiteCommand(command, Con);
-            sqlSelect.Parameters.AddRange(parameters);
-            _Cadp = new SQLiteDataAdapter(sqlSelect);
-            var dt = new DataSet();
-            _Cadp.Fill(dt);
-
-            foreach (DataRow rw in dt.Tables[0].Rows)
+            try
             {
-                for (int i = 0; i < dt.Tables[0].Columns.Count; i++)
+                var sqlSelect = new SQLiteCommand(command, Con);
+                sqlSelect.Parameters.AddRange(parameters);
+                _Cadp = new SQLiteDataAdapter(sqlSelect);
+                var dt = new DataSet();
+                _Cadp.Fill(dt);
+
+                foreach (DataRow rw in dt.Tables[0].Rows)
                 {
-                    result.Add(rw[i].ToString());
+                    for (int i = 0; i < dt.Tables[0].Columns.Count; i++)
+                    {
+                        result.Add(rw[i].ToString());
+
+                    }
+
 
                 }
-
-
             }
-
-
-
-
-            Con.Close();
+            finally
+            {
+                Con.Close();
+            }
 
 
             return result;
@@ -117,13 +119,14 @@ namespace LanmeRo
         /// Get Phone number From contact name in Text
         /// </summary>
         /// <param name="Contactname"></param>
+        /// <param name="username"></param>
         /// <returns></returns>
-        public string getPhoneNo(string Contactname)
+        public string getPhoneNo(string Contactname, string username)
         {
             var phoneno = new List<string>();
 
-            phoneno = fetch("select phone_number from contactbook where contact_name=@contactname;",
-                new SQLiteParameter("@contactname", Contactname));
+            phoneno = fetch("select phone_number from contactbook where contact_name=@contactname and username=@username;",
+                new SQLiteParameter("@contactname", Contactname), new SQLiteParameter("@username", username));
 
             return phoneno[0];
 
@@ -179,15 +182,23 @@ namespace LanmeRo
         /// Delete Selected Contact With Name.
         /// </summary>
         /// <param name="Contact"></param>
-        public void DeleteContact(string Contact)
+        /// <param name="username"></param>
+        public void DeleteContact(string Contact, string username)
         {
             var sqlInsert = Con.CreateCommand();
-            sqlInsert.CommandText = @"DELETE FROM contactbook WHERE contact_name=@contact;";
+            sqlInsert.CommandText = @"DELETE FROM contactbook WHERE contact_name=@contact and username=@username;";
             sqlInsert.Parameters.Add(new SQLiteParameter("@contact", Contact));
+            sqlInsert.Parameters.Add(new SQLiteParameter("@username", username));
 
             Con.Open();
-            sqlInsert.ExecuteNonQuery();
-			Con.Close();
+            try
+            {
+                sqlInsert.ExecuteNonQuery();
+            }
+            finally
+            {
+                Con.Close();
+            }
         }
 
 
@@ -254,8 +265,14 @@ namespace LanmeRo
             sqlInsert.Parameters.Add(new SQLiteParameter("@smstext", Msgtxt));
             sqlInsert.Parameters.Add(new SQLiteParameter("@smsdate", Time));
             Con.Open();
-            sqlInsert.ExecuteNonQuery();
-            Con.Close();
+            try
+            {
+                sqlInsert.ExecuteNonQuery();
+            }
+            finally
+            {
+                Con.Close();
+            }
 
         }
 
@@ -293,10 +310,17 @@ namespace LanmeRo
         {
             var delete = Con.CreateCommand();
 
-            delete.CommandText = "delete from smshistory";
+            delete.CommandText = "delete from smshistory where user=@user";
+            delete.Parameters.Add(new SQLiteParameter("@user", Username));
             Con.Open();
-            delete.ExecuteNonQuery();
-            Con.Close();
+            try
+            {
+                delete.ExecuteNonQuery();
+            }
+            finally
+            {
+                Con.Close();
+            }
         }
 
         public List<string> getSMSfor(string Username, string Recipent_no)

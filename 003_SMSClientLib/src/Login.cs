@@ -17,7 +17,7 @@ namespace SMSClientLib
             {
 
                 string redirectURL = ""; // To retrieve URL for redirection
-                string postData = "username=" + username + "&password=" + password;
+                string postData = "username=" + WebUtility.UrlEncode(username) + "&password=" + WebUtility.UrlEncode(password);
                 byte[] bytes = Encoding.UTF8.GetBytes(postData);
 
                 HttpWebRequest _httpRequest = (HttpWebRequest)HttpWebRequest.Create(@"http://ver3.way2sms.com/auth.cl");
@@ -61,6 +61,7 @@ namespace SMSClientLib
                     }
                     else
                         status = 3;
+                    o.Close();
                 }
                 catch
                 {
@@ -86,7 +87,7 @@ namespace SMSClientLib
                 Status = "Invalid UserName or Password";
             if (returnStatus == 3)
                 Status = "Host not found";
-            if (returnStatus == 4)
+            if (returnStatus == 4 || returnStatus == 5)
                 Status = "Failed to contact host";
             return cookie;
            

@@ -16,7 +16,7 @@ namespace SMSClientLib
             mobileNo = mobileNo.Replace(";;;", ";");
             mobileNo = mobileNo.Replace(";;", ";");
 
-            mobileNo = mobileNo.LastIndexOf(";") == mobileNo.Length - 1 ? mobileNo.Substring(0, mobileNo.Length - 1) : mobileNo;
+            mobileNo = mobileNo.EndsWith(";") ? mobileNo.Substring(0, mobileNo.Length - 1) : mobileNo;
             mobileNo = mobileNo.IndexOf(";") == 0 ? mobileNo.Substring(1) : mobileNo;
             string[] mobileNos = mobileNo.Split(';');
             string[] status_list = new string[mobileNos.Length + 1];
@@ -24,22 +24,22 @@ namespace SMSClientLib
             int i = 0;
             string InboxPostUrl = siteParameters[0];
             string postHideen = siteParameters[1];
+            if (string.IsNullOrEmpty(InboxPostUrl) || string.IsNullOrEmpty(postHideen))
+            return "Programe Error";
             foreach (string strMobileNo in mobileNos)
             {
                 status = SendTo(strMobileNo, message, cookie, InboxPostUrl, postHideen);
                 status_list[i++] = status;
             }
 
-            if (InboxPostUrl != "" && postHideen != "")
-            return status;
-
-            return "Programe Error";
+            // A failure to any number is the result; "OK" only when every number took it.
+            return Array.Find(status_list, s => s != null && s != "OK") ?? status;
         }
 
         static string SendTo(string mobileNo, string message, CookieContainer cookie, string url, string postHidden)
         {
             string statusMessage = "Error";
-            string postData = postHidden + "&MobNo=" + mobileNo + "&textArea=" + message + "&Send1=sending..";
+            string postData = postHidden + "&MobNo=" + WebUtility.UrlEncode(mobileNo) + "&textArea=" + WebUtility.UrlEncode(message) + "&Send1=sending..";
             byte[] bytes = Encoding.UTF8.GetBytes(postData);
             try
             {

@@ -45,7 +45,9 @@ app.MapPost("/jsp/SendSMS.jsp", async (HttpContext ctx) =>
     var form = await ctx.Request.ReadFormAsync();
     if (Token(ctx) is not { } token || form["Token"] != token || form["Action"] != "sendSMS")
         return Results.StatusCode(403);
-    var message = form["MobNo"] + ": " + form["textArea"];
+    if (form["MobNo"].ToString() is not { Length: 10 } number || !number.All(char.IsDigit))
+        return Results.BadRequest(); // a mobile number is 10 digits
+    var message = number + ": " + form["textArea"];
     Console.WriteLine(message);
     sent.Enqueue(message);
     return Results.Ok();

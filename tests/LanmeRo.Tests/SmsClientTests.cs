@@ -48,11 +48,14 @@ namespace LanmeRo.Tests
             var cookies = LogIn();
             var parameters = Login.GetSiteParameters(cookies);
 
-            Assert.Equal("OK", SendSMS.Send_Processing("9876543210;9123456789;", "hello there", cookies, parameters));
+            Assert.Equal("OK", SendSMS.Send_Processing("9876543210;9123456789;", "fish & chips = 2+2 €", cookies, parameters));
 
             var sent = _site.Sent();
-            Assert.Contains("9876543210: hello there", sent);
-            Assert.Contains("9123456789: hello there", sent);
+            Assert.Contains("9876543210: fish & chips = 2+2 €", sent);
+            Assert.Contains("9123456789: fish & chips = 2+2 €", sent);
+
+            // A failure to an earlier number is the result, though the last number took it.
+            Assert.Equal("Error", SendSMS.Send_Processing("12345;9876543210;", "hi", cookies, parameters));
         }
 
         [Fact]

@@ -39,6 +39,7 @@ namespace LanmeRo.Tests
             {
                 SaveAccount(db, "alice", "a");
                 SaveAccount(db, "dave", "d");
+                AddContact(db, "dave", "Bob Builder", "9111111111");
                 AddContact(db, "alice", "Bob Builder", "9876543210");
                 AddContact(db, "alice", "Carol", "9123456789");
                 AddContact(db, "dave", "Eve", "9555555555");
@@ -48,12 +49,13 @@ namespace LanmeRo.Tests
                 Assert.Equal(new[] { "Bob Builder" }, sms.getNames("Build", "alice"));
                 Assert.Empty(sms.getNames("Eve", "alice"));
                 Assert.Equal(new[] { "Carol" }, sms.getNumbers("2345", "alice"));
-                Assert.Equal("9876543210", sms.getPhoneNo("Bob Builder"));
+                Assert.Equal("9876543210", sms.getPhoneNo("Bob Builder", "alice"));
                 Assert.Equal(new[] { "9876543210", "9123456789" }, sms.getAllNumbers("alice"));
 
-                sms.DeleteContact("Bob Builder");
+                sms.DeleteContact("Bob Builder", "alice");
 
                 Assert.Equal(new[] { "Carol" }, sms.getContacts("alice"));
+                Assert.Equal(new[] { "Bob Builder", "Eve" }, sms.getContacts("dave"));
             }
         }
 
@@ -95,6 +97,7 @@ namespace LanmeRo.Tests
                 sms.deleteAllSMS("alice");
 
                 Assert.Empty(sms.getRecipent("alice"));
+                Assert.Equal(new[] { "other user" }, sms.getSMShistory("dave"));
             }
         }
     }

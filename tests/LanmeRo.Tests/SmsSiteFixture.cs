@@ -15,7 +15,8 @@ namespace LanmeRo.Tests
     public sealed class SmsSiteFixture : IDisposable
     {
         public const string UserName = "9000000001";
-        public const string Password = "secret";
+        // Holds characters that a form body has to encode.
+        public const string Password = "se&cr+et=1";
         private readonly Process _site;
         private readonly HttpClient _direct = new HttpClient();
         private readonly string _sentUrl;
