@@ -152,19 +152,20 @@ namespace LanmeRo
                 // in the list, it is removed with its trailing ";". Otherwise it is appended with one.
                 var tempnumber = numberlist.ToString();
                 var contact = e.AddedItems.Count > 0 ? e.AddedItems[0] : null;
-                if ((";" + tempnumber).Contains(";" + SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";"))
+                var number = SMSfunc.getPhoneNo(contact.ToString(), _uname);
+                if ((";" + tempnumber).Contains(";" + number + ";"))
                 {
                     string strreplace;
-                    int index = (";" + numberlist.ToString()).IndexOf(";" + SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";");
+                    int index = (";" + tempnumber).IndexOf(";" + number + ";");
                     // The +1 also drops the ";" separator. For example, "123;456;" with "123" at
                     // index 0 removes 4 chars and leaves "456;".
-                    strreplace = numberlist.ToString().Remove(index, SMSfunc.getPhoneNo(contact.ToString(), _uname).Length + 1);
+                    strreplace = numberlist.ToString().Remove(index, number.Length + 1);
                     numberlist.Remove(0, numberlist.Length);
                     numberlist.Append(strreplace);
                 }
                 else
                 {
-                    numberlist.Append(SMSfunc.getPhoneNo(contact.ToString(), _uname) + ";");
+                    numberlist.Append(number + ";");
 
                 }
             }
