@@ -22,6 +22,11 @@ namespace LanmeRo
         public static StreamReader Reader;
         private readonly SQLiteConnection Con = new SQLiteConnection(read);
         private readonly smsfunctions SMSFNC = new smsfunctions(read);
+        static MainWindow()
+        {
+            // The connection string has been read by now; the data file is not held open.
+            s.Close();
+        }
         public MainWindow()
         {
             this.InitializeComponent();

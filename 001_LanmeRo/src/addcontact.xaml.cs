@@ -51,13 +51,15 @@ namespace LanmeRo
 
                 if (numcheck != "" && newnameTB.Text != "" && StringExtensions.IsNumeric(numcheck))
                 {
-                    SQLiteCommand sqlInsert = Con.CreateCommand();
-                    sqlInsert.CommandText = @"INSERT INTO contactbook VALUES(@username,@contactname,@contactnumber);";
-                    sqlInsert.Parameters.Add(new SQLiteParameter("@username", _uname));
-                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactname", newnameTB.Text));
-                    sqlInsert.Parameters.Add(new SQLiteParameter("@contactnumber", numcheck));
-                    Con.Open();
-                    sqlInsert.ExecuteNonQuery();
+                    using (SQLiteCommand sqlInsert = Con.CreateCommand())
+                    {
+                        sqlInsert.CommandText = @"INSERT INTO contactbook VALUES(@username,@contactname,@contactnumber);";
+                        sqlInsert.Parameters.Add(new SQLiteParameter("@username", _uname));
+                        sqlInsert.Parameters.Add(new SQLiteParameter("@contactname", newnameTB.Text));
+                        sqlInsert.Parameters.Add(new SQLiteParameter("@contactnumber", numcheck));
+                        Con.Open();
+                        sqlInsert.ExecuteNonQuery();
+                    }
                     confirmTB.Visibility = Visibility.Visible;
 
 

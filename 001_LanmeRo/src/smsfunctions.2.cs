@@ -28,8 +28,14 @@ namespace LanmeRo
             cmd.Parameters.Add(parameterNumber);
             cmd.Parameters.Add(parameterDate);
             cmd.Parameters.Add(parameterMessage);
-            cmd.ExecuteNonQuery();
-            Con.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                Con.Close();
+            }
         }
         public int getSmsPack()
         {

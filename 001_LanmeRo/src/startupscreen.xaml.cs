@@ -89,10 +89,16 @@ namespace LanmeRo
                 createTablecmd3.CommandText = @"CREATE TABLE ""main"".""smshistory"" (""recipent""  TEXT NOT NULL,""user""  TEXT NOT NULL,""SMSText""  TEXT NOT NULL,""smsdate""  TEXT NOT NULL);";
 
                 Con.Open();
-                createTablecmd1.ExecuteNonQuery();
-                createTablecmd2.ExecuteNonQuery();
-                createTablecmd3.ExecuteNonQuery();
-                Con.Close();
+                try
+                {
+                    createTablecmd1.ExecuteNonQuery();
+                    createTablecmd2.ExecuteNonQuery();
+                    createTablecmd3.ExecuteNonQuery();
+                }
+                finally
+                {
+                    Con.Close();
+                }
 
                 var createinfoFile = new FileInfo(@"c:\DalleLinsmsData\contactdata.sms");
                 var first = createinfoFile.CreateText();

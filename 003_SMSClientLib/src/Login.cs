@@ -146,9 +146,10 @@ namespace SMSClientLib
                 _httpRequest2.CookieContainer = cookie;
                 _httpRequest2.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 6.0; en-US; rv:1.9.0.5) Gecko/2008120122 Firefox/3.0.5";
 
+                HttpWebResponse o2 = null;
                 try
                 {
-                    HttpWebResponse o2 = (HttpWebResponse)_httpRequest2.GetResponse();
+                    o2 = (HttpWebResponse)_httpRequest2.GetResponse();
                     Stream strea2 = o2.GetResponseStream();
                     StreamReader stm = new StreamReader(strea2, Encoding.UTF8);
                     string htmlBodyData = stm.ReadToEnd();
@@ -176,6 +177,8 @@ namespace SMSClientLib
                 catch
                 {
                     strTags = "Error";
+                    if (o2 != null)
+                        o2.Close();
                 }
                 _httpRequest2.Abort();
             }

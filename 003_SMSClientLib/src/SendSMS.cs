@@ -54,9 +54,8 @@ namespace SMSClientLib
                 _httpRequest.CookieContainer = cookie;
                 _httpRequest.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 6.0; en-US; rv:1.9.0.5) Gecko/2008120122 Firefox/3.0.5";
 
-                Stream _stream = _httpRequest.GetRequestStream();
-                _stream.Write(bytes, 0, bytes.Length);
-                _stream.Close();
+                using (Stream _stream = _httpRequest.GetRequestStream())
+                    _stream.Write(bytes, 0, bytes.Length);
 
                 try
                 {
